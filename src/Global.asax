@@ -1,0 +1,1 @@
+<%@ Application Inherits="KendoSandbox.MvcApplication" Language="C#" %>
