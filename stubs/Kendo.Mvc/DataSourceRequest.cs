@@ -1,8 +1,8 @@
-// Stand-in for Telerik's Kendo.Mvc (Kendo UI for ASP.NET MVC), which no registry here serves:
-// only the request, its model binder and the result that HomeController uses. No filter, group or aggregates.
+// Stand-in for Telerik's Kendo.Mvc (Kendo UI for ASP.NET MVC), which no registry here serves: only what HomeController
+// uses. It binds page, pageSize and sort ("Field-asc~Field-desc"); filter, group and aggregates are left out.
+using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using System.Web.Mvc;
 
@@ -18,7 +18,7 @@ namespace Kendo.Mvc.UI
     public class SortDescriptor
     {
         public string Member { get; set; }
-        public ListSortDirection SortDirection { get; set; }
+        public bool Descending { get; set; }
     }
 
     public class DataSourceResult
@@ -27,7 +27,6 @@ namespace Kendo.Mvc.UI
         public int Total { get; set; }
     }
 
-    // Binds a data-source request from the fields a Kendo grid sends: page, pageSize and sort ("Field-asc~Field-desc").
     public class DataSourceRequestAttribute : CustomModelBinderAttribute, IModelBinder
     {
         public override IModelBinder GetBinder()
@@ -37,22 +36,12 @@ namespace Kendo.Mvc.UI
 
         public object BindModel(ControllerContext controllerContext, ModelBindingContext bindingContext)
         {
-            int page, pageSize;
-            int.TryParse(Value(bindingContext, "page"), out page);
-            int.TryParse(Value(bindingContext, "pageSize"), out pageSize);
-            var sorts = (Value(bindingContext, "sort") ?? "").Split(new[] { '~' }, System.StringSplitOptions.RemoveEmptyEntries)
-                .Select(sort => new SortDescriptor
-                {
-                    Member = sort.Substring(0, sort.LastIndexOf('-')),
-                    SortDirection = sort.EndsWith("-desc") ? ListSortDirection.Descending : ListSortDirection.Ascending
-                });
+            Func<string, string> value = key => bindingContext.ValueProvider.GetValue(key)?.AttemptedValue;
+            int.TryParse(value("page"), out var page);
+            int.TryParse(value("pageSize"), out var pageSize);
+            var sorts = (value("sort") ?? "").Split(new[] { '~' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(sort => new SortDescriptor { Member = sort.Substring(0, sort.LastIndexOf('-')), Descending = sort.EndsWith("-desc") });
             return new DataSourceRequest { Page = page, PageSize = pageSize, Sorts = sorts.ToList() };
-        }
-
-        private static string Value(ModelBindingContext bindingContext, string key)
-        {
-            var result = bindingContext.ValueProvider.GetValue(key);
-            return result == null ? null : result.AttemptedValue;
         }
     }
 }

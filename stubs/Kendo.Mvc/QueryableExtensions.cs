@@ -2,7 +2,6 @@
 // ToDataSourceResult sorts, counts the total, then pages. No filter, group or aggregates.
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Linq;
 using Kendo.Mvc.UI;
 
@@ -17,10 +16,9 @@ namespace Kendo.Mvc.Extensions
             {
                 var property = typeof(T).GetProperty(sort.Member);
                 Func<T, object> key = item => property.GetValue(item, null);
-                var descending = sort.SortDirection == ListSortDirection.Descending;
                 sorted = sorted == null
-                    ? (descending ? enumerable.OrderByDescending(key) : enumerable.OrderBy(key))
-                    : (descending ? sorted.ThenByDescending(key) : sorted.ThenBy(key));
+                    ? (sort.Descending ? enumerable.OrderByDescending(key) : enumerable.OrderBy(key))
+                    : (sort.Descending ? sorted.ThenByDescending(key) : sorted.ThenBy(key));
             }
             var items = (sorted ?? enumerable).ToList();
             var page = request.PageSize > 0 ? items.Skip((request.Page - 1) * request.PageSize).Take(request.PageSize) : items;
