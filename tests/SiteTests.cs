@@ -6,6 +6,7 @@ using System.Net.Http;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 // Runs ./start (the site as built by `dotnet build src`) and keeps the first page it serves.
@@ -27,11 +28,12 @@ public sealed class Site : IDisposable
         }
     }
 
-    public string Get(string url) => Client.GetAsync(url).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+    public string Get(string url) => Answer(Client.GetAsync(url));
 
     public string Post(string url, string fields = "") =>
-        Client.PostAsync(url, new StringContent(fields, Encoding.UTF8, "application/x-www-form-urlencoded")).Result
-            .EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+        Answer(Client.PostAsync(url, new StringContent(fields, Encoding.UTF8, "application/x-www-form-urlencoded")));
+
+    private static string Answer(Task<HttpResponseMessage> request) => request.Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
 
     public void Dispose() => start.Kill(true);
 }
