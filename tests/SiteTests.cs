@@ -64,6 +64,7 @@ public class SiteTests(Site site) : IClassFixture<Site>
         var answer = Json(site.Get("Home/GetUserPowerPlants/C1557755-31F2-40B9-9228-0016B618E1AC"));
         Assert.Equal(user1Plants, Values(answer, "Value"));
         Assert.Equal("d1a6b6a0-e07b-4d3f-90ae-002fb0aefaac", Values(answer, "Key")[0]);
+        Assert.Throws<HttpRequestException>(() => site.Get("Home/GetUserPowerPlants/" + Guid.NewGuid()));
         Assert.Equal(user1Plants, Values(Json(site.Post("Home/GetUserPowerPlants")), "Value"));
     }
 

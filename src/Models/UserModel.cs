@@ -46,8 +46,8 @@ namespace KendoSandbox.Models
 
         public static IDictionary<Guid, string> GetUserPvPlants(Guid? id)
         {
+            Name = Customers[id ?? SelectedCustomer];
             if (id != null) UserId = id.Value;
-            Name = Customers[SelectedCustomer];
             if (SelectedCustomer == new Guid("C1557755-31F2-40B9-9228-0016B618E1AC"))
             {
                 Language = "en";
