@@ -31,6 +31,7 @@ namespace KendoSandbox
             RegisterGlobalFilters(GlobalFilters.Filters);
             RegisterRoutes(RouteTable.Routes);
             SettingsModel.UserId = new Guid("C22704A6-A22D-4BD2-AEBE-53A0730FA222"); 
+            SettingsModel.Initialize();
         }
     }
 }

@@ -9,11 +9,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
-// Runs ./start (the site as built by `dotnet build src`) and keeps the first page it serves.
+// Runs ./start (the site as built by `dotnet build src`) and keeps the first plant list and page it serves.
 public sealed class Site : IDisposable
 {
     public readonly HttpClient Client = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8080/") };
-    public readonly string FirstPage;
+    public readonly string FirstPlants, FirstPage;
     private readonly Process start;
 
     public Site()
@@ -21,11 +21,12 @@ public sealed class Site : IDisposable
         var root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "start"))) root = Path.GetDirectoryName(root);
         start = Process.Start(Path.Combine(root, "start"));
-        for (var tries = 0; FirstPage == null; tries++)
+        for (var tries = 0; FirstPlants == null; tries++)
         {
-            try { FirstPage = Get(""); }
+            try { FirstPlants = Get("Home/GetUserPowerPlants"); }
             catch (HttpRequestException) when (tries < 60) { Thread.Sleep(1000); }
         }
+        FirstPage = Get("");
     }
 
     public string Get(string url) => Answer(Client.GetAsync(url));
@@ -48,6 +49,7 @@ public class SiteTests(Site site) : IClassFixture<Site>
     [Fact]
     public void StartSelectsUser2AndIndexShowsItsFirstPlant()
     {
+        Assert.Contains("User2: PV Plant 1", site.FirstPlants);
         Assert.Matches(">User1<.* selected>User2<.*>User3<.* selected>User2: PV Plant 1<.*>User2: PV Plant 3<", site.FirstPage.Replace("\n", ""));
     }
 
